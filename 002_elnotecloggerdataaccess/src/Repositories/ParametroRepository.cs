@@ -1,0 +1,14 @@
+using elnotec.logger.data.access.Entities;
+
+namespace elnotec.logger.data.access.Repositories
+{
+    /// <summary>
+    /// Settings repository with only the base behaviour.
+    /// </summary>
+    public class ParametroRepository : RepositoryBase<Parametro>
+    {
+        public ParametroRepository(string stringConexao) : base(stringConexao)
+        {
+        }
+    }
+}
