@@ -767,11 +767,22 @@ namespace elnotec.logger
             };
             var parametros = new List<data.access.Entities.Parametro>();
 
+            // The response is inserted first because the parameters built below need its
+            // generated id. The parameters are then saved separately through
+            // ParametroRepository.
+            long id = 0;
+
+            using (var repository = new data.access.Repositories.RespostaRepository(stringConexao))
+            {
+                id = repository.InserirComRetorno(resposta).Id;
+            }
+
             if (arquivo != null)
             {
                 var parametro = new data.access.Entities.Parametro
                 {
                     IdRequisicao = idRequisicao,
+                    IdResposta = id,
                     Nome = "Arquivo",
                     Cabecalho = false
                 };
@@ -779,16 +790,6 @@ namespace elnotec.logger
                 parametro.Arquivos.Add(convertData.ConvertJsonToArquivo(arquivo));
 
                 parametros.Add(parametro);
-            }
-
-            // The response is inserted first because the header and body parameters built below
-            // need its generated id. The parameters are then saved separately through
-            // ParametroRepository.
-            long id = 0;
-
-            using (var repository = new data.access.Repositories.RespostaRepository(stringConexao))
-            {
-                id = repository.InserirComRetorno(resposta).Id;
             }
 
             var cabecalhoResposta = convertData.ConvertJsonToParametro(cabecalho, true,
@@ -799,9 +800,9 @@ namespace elnotec.logger
             parametros.AddRange(cabecalhoResposta);
             parametros.AddRange(corpoResposta);
 
-            if (!resposta.Parametros.Any())
+            if (!parametros.Any())
             {
-                resposta.Parametros.Add(new data.access.Entities.Parametro { IdRequisicao = idRequisicao, Nome = "No-Content", Cabecalho = false });
+                parametros.Add(new data.access.Entities.Parametro { IdRequisicao = idRequisicao, IdResposta = id, Nome = "No-Content", Cabecalho = false });
             }
 
             var validationResult = Validation.ValidationErrors(resposta);

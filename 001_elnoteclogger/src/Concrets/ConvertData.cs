@@ -81,9 +81,9 @@ namespace elnotec.logger.Concrets
                     }
                     else
                     {
-                        // For a non-generic property GenericTypeArguments is empty, so the
-                        // comparison is against null and the nested object is always converted.
-                        if (tipoPai == null || tipoPai != prop.PropertyType.GenericTypeArguments.FirstOrDefault())
+                        // A nested object of the parent's type is skipped, so a child pointing
+                        // back to its parent does not recurse forever.
+                        if (tipoPai == null || tipoPai != prop.PropertyType)
                         {
                             // Null nested objects are left out of the map entirely, unlike null
                             // primitives.
@@ -137,18 +137,13 @@ namespace elnotec.logger.Concrets
                 {
                     if (item.Value is JObject)
                     {
-                        // The recursive call's result replaces the list rather than being
-                        // appended, so scalars gathered before a nested object or array are
-                        // dropped.
-                        listLogins = ConvertJsonToLogin(item.Value.ToString());
+                        listLogins.AddRange(ConvertJsonToLogin(item.Value.ToString()));
                     }
                     else if (item.Value is JArray)
                     {
                         foreach (var item2 in item.Value)
                         {
-                            // Only the last array element's result survives, since each pass
-                            // overwrites the list.
-                            listLogins = ConvertJsonToLogin(item2.ToString());
+                            listLogins.AddRange(ConvertJsonToLogin(item2.ToString()));
                         }
                     }
                     else
@@ -166,8 +161,7 @@ namespace elnotec.logger.Concrets
         }
 
         /// <summary>
-        /// Same flattening as ConvertJsonToLogin, tagging each value with the cabecalho flag;
-        /// nested objects and arrays likewise replace what was gathered so far.
+        /// Same flattening as ConvertJsonToLogin, tagging each value with the cabecalho flag.
         /// </summary>
         public List<ParametroTentativaLogin> ConvertJsonToParametroTentativaLogin(string json, bool cabecalho)
         {
@@ -181,13 +175,13 @@ namespace elnotec.logger.Concrets
                 {
                     if (item.Value is JObject)
                     {
-                        listParametroTentativaLogin = ConvertJsonToParametroTentativaLogin(item.Value.ToString(), cabecalho);
+                        listParametroTentativaLogin.AddRange(ConvertJsonToParametroTentativaLogin(item.Value.ToString(), cabecalho));
                     }
                     else if (item.Value is JArray)
                     {
                         foreach (var item2 in item.Value)
                         {
-                            listParametroTentativaLogin = ConvertJsonToParametroTentativaLogin(item2.ToString(), cabecalho);
+                            listParametroTentativaLogin.AddRange(ConvertJsonToParametroTentativaLogin(item2.ToString(), cabecalho));
                         }
                     }
                     else
@@ -207,7 +201,7 @@ namespace elnotec.logger.Concrets
 
         /// <summary>
         /// Flattens JSON into column/value rows. A nested object or array uses its own key as the
-        /// table name of the rows under it, and its result replaces the list collected so far.
+        /// table name of the rows under it.
         /// </summary>
         public List<DetalheMovimentacao> ConvertJsonToDetalheMovimentacao(string json, string tabela)
         {
@@ -221,13 +215,13 @@ namespace elnotec.logger.Concrets
                 {
                     if (item.Value is JObject)
                     {
-                        listDetalheMovimentacao = ConvertJsonToDetalheMovimentacao(item.Value.ToString(), item.Key);
+                        listDetalheMovimentacao.AddRange(ConvertJsonToDetalheMovimentacao(item.Value.ToString(), item.Key));
                     }
                     else if (item.Value is JArray)
                     {
                         foreach (var item2 in item.Value)
                         {
-                            listDetalheMovimentacao = ConvertJsonToDetalheMovimentacao(item2.ToString(), item.Key);
+                            listDetalheMovimentacao.AddRange(ConvertJsonToDetalheMovimentacao(item2.ToString(), item.Key));
                         }
                     }
                     else
@@ -331,14 +325,13 @@ namespace elnotec.logger.Concrets
                     // with its type name as the value.
                     if (item.Value is Dictionary<string, object> && (item.Value as Dictionary<string, object>).Count > 0)
                     {
-                        // The nested result replaces the list instead of being merged into it.
-                        listLogins = ConvertDictionaryToLogin((Dictionary<string, object>)item.Value);
+                        listLogins.AddRange(ConvertDictionaryToLogin((Dictionary<string, object>)item.Value));
                     }
                     else if (item.Value != null && (item.Value.GetType().Name.Contains("ICollection") || item.Value.GetType().Name.Contains("List")))
                     {
                         foreach (var item2 in (List<Dictionary<string, object>>)item.Value)
                         {
-                            listLogins = ConvertDictionaryToLogin(item2);
+                            listLogins.AddRange(ConvertDictionaryToLogin(item2));
                         }
                     }
                     else
@@ -369,13 +362,13 @@ namespace elnotec.logger.Concrets
                 {
                     if (item.Value is Dictionary<string, object> && (item.Value as Dictionary<string, object>).Count > 0)
                     {
-                        listParametroTentativaLogin = ConvertDictionaryToParametroTentativaLogin((Dictionary<string, object>)item.Value, cabecalho);
+                        listParametroTentativaLogin.AddRange(ConvertDictionaryToParametroTentativaLogin((Dictionary<string, object>)item.Value, cabecalho));
                     }
                     else if (item.Value != null && (item.Value.GetType().Name.Contains("ICollection") || item.Value.GetType().Name.Contains("List")))
                     {
                         foreach (var item2 in (List<Dictionary<string, object>>)item.Value)
                         {
-                            listParametroTentativaLogin = ConvertDictionaryToParametroTentativaLogin(item2, cabecalho);
+                            listParametroTentativaLogin.AddRange(ConvertDictionaryToParametroTentativaLogin(item2, cabecalho));
                         }
                     }
                     else
@@ -394,8 +387,7 @@ namespace elnotec.logger.Concrets
         }
 
         /// <summary>
-        /// Unlike the other flattening converters, this appends nested results, so no rows are
-        /// lost; nested keys become the table name.
+        /// Nested keys become the table name of the rows under them.
         /// </summary>
         public List<DetalheMovimentacao> ConvertDictionaryToDetalheMovimentacao(IDictionary<string, object> dictionary, string tabela)
         {
@@ -544,9 +536,8 @@ namespace elnotec.logger.Concrets
             string stackTrace = null;
             string origem = null;
 
-            // Nome gets the ToString of the exception's Data dictionary, so it holds that
-            // collection's type name, not the exception's name. Data uses local time.
-            Excecao e = new Excecao { Data = DateTime.Now, Nome = exception.Data.ToString() };
+            // Nome is the outer exception's type name. Data uses local time.
+            Excecao e = new Excecao { Data = DateTime.Now, Nome = exception.GetType().Name };
 
             do
             {

@@ -117,7 +117,7 @@ namespace elnotec.logger.data.access.Repositories
                 }).ToList();
             }
 
-            var queryParam = from c in context.Parametros.Include(testc => testc.Resposta).Where(p => p.IdRequisicao == chave)
+            var queryParam = from c in context.Parametros.Include(testc => testc.Resposta).Include(p => p.Arquivos).Where(p => p.IdRequisicao == chave)
                              select c;
 
             var parametros = queryParam.ToList();
@@ -126,7 +126,7 @@ namespace elnotec.logger.data.access.Repositories
             // tree.
             parametros.Select(p =>
             {
-                p.Filhos = null;
+                p.Filhos = new List<Parametro>();
                 p.Pai = null;
                 return p;
             }).ToList();
