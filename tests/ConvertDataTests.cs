@@ -45,6 +45,20 @@ namespace elnotec.logger.tests
         }
 
         [Fact]
+        public void ListaDeValores_GuardaCadaValor()
+        {
+            string json = "{\"Nome\":\"Ana\",\"Perfis\":[\"adm\",\"web\"],\"Codigos\":[7]}";
+            var dicionario = this.convertData.ConvertObjectToDictionary(new { Nome = "Ana", Perfis = new List<string> { "adm", "web" }, Codigos = new[] { 7 } });
+            var esperado = new[] { "Nome=Ana", "Perfis=adm", "Perfis=web", "Codigos=7" };
+
+            Assert.Equal(esperado, this.convertData.ConvertJsonToLogin(json).Select(l => l.Descricao + "=" + l.Valor));
+            Assert.Equal(esperado, this.convertData.ConvertDictionaryToLogin(dicionario).Select(l => l.Descricao + "=" + l.Valor));
+            Assert.Equal(esperado, this.convertData.ConvertJsonToParametroTentativaLogin(json, false).Select(p => p.Descricao + "=" + p.Valor));
+            Assert.Equal(new[] { "T.Nome", "Perfis.Perfis", "Perfis.Perfis", "Codigos.Codigos" }, this.convertData.ConvertJsonToDetalheMovimentacao(json, "T").Select(d => d.Tabela + "." + d.NomeColuna));
+            Assert.Equal(new[] { "adm", "web" }, this.convertData.ConvertJsonToParametro(json, false, false).Single(p => p.Nome == "Perfis").Filhos.Select(p => p.Valor));
+        }
+
+        [Fact]
         public void Excecao_TemONomeDoTipo()
         {
             var excecao = this.convertData.ConvertExceptionToData(new InvalidOperationException("Falha", new TimeoutException("Tempo")));

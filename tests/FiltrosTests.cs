@@ -79,9 +79,11 @@ namespace elnotec.logger.tests
 
             var deHoje = this.logger.ListarTentativaLogin(ref pagingInfo, Filtro("Data_min", hoje, "Data_max", hoje));
             var antigas = this.logger.ListarTentativaLogin(ref pagingInfo, Filtro("Data_min", "2020-01-01T00:00:00.000Z", "Data_max", "2020-01-02T00:00:00.000Z"));
+            var ateAntigas = this.logger.ListarTentativaLogin(ref pagingInfo, Filtro("Data_max", "2020-01-02T00:00:00.000Z"));
 
             Assert.Single(deHoje);
             Assert.Empty(antigas);
+            Assert.Empty(ateAntigas);
         }
 
         [Fact]

@@ -82,6 +82,18 @@ namespace elnotec.logger.tests
             Assert.Equal(endereco.Id, rua.IdPai);
             Assert.Equal("R1", rua.Valor);
             Assert.Equal("Authorization", lista.Single().Parametros.Single().Nome);
+            Assert.Null(lista.Single().Parametros.Single().Requisicao);
+            long idExclusao = this.logger.Requisicao("{}", null, "/clientes/1", "DELETE", null);
+            Assert.Equal("DELETE", this.logger.ObterRequisicao(idExclusao).Metodo);
+        }
+
+        [Fact]
+        public void Obter_ChaveSemLinhaDevolveNulo()
+        {
+            Assert.Null(this.logger.ObterDetalheMovimentacao(99));
+            Assert.Null(this.logger.ObterRequisicao(99));
+            Assert.Null(this.logger.ObterTentativaLogin(99));
+            Assert.Null(this.logger.ObterExcecao(99));
         }
 
         [Fact]
@@ -123,7 +135,7 @@ namespace elnotec.logger.tests
             data.access.Entities.HistoricoSessao sessao;
             using (var repository = new HistoricoSessaoRepository(this.banco))
             {
-                sessao = repository.ObterPorChave(repository.ObterPorToken("tok"));
+                sessao = repository.ObterPorChave(repository.ObterPorToken("tok").Value);
             }
 
             sessao.TokenExterno = "novo";

@@ -45,7 +45,7 @@ namespace elnotec.logger.Concrets
                     {
                         item.Add(prop.Name, prop.GetValue(obj));
                     }
-                    else if (prop.PropertyType.Name.Contains("List") || prop.PropertyType.Name.Contains("ICollection") || prop.PropertyType.Name.Contains("IEnumerable"))
+                    else if (prop.PropertyType.IsArray || prop.PropertyType.Name.Contains("List") || prop.PropertyType.Name.Contains("ICollection") || prop.PropertyType.Name.Contains("IEnumerable"))
                     {
                         // tipoPai is the type of the object one level up; a collection whose
                         // element type equals it is skipped so a child pointing back to its parent
@@ -67,11 +67,19 @@ namespace elnotec.logger.Concrets
 
                                 while ((bool)getIt.Invoke(result, null))
                                 {
-                                    var valor = result.GetType().GetProperties().Where(i => i.Name == "Current").SingleOrDefault();
+                                    var valor = result.GetType().GetProperties().Where(i => i.Name == "Current").SingleOrDefault().GetValue(result);
 
                                     // Each element becomes its own dictionary, with the current
-                                    // object's type passed down as the parent type.
-                                    valuesList.Add(ConvertObjectToDictionary(valor.GetValue(result), obj.GetType()));
+                                    // object's type passed down as the parent type; a primitive or
+                                    // text element is kept under the collection's name.
+                                    if (valor != null && (valor.GetType().IsPrimitive || TiposPropriedades.tipos.Contains(valor.GetType())))
+                                    {
+                                        valuesList.Add(new Dictionary<string, object> { { prop.Name, valor } });
+                                    }
+                                    else
+                                    {
+                                        valuesList.Add(ConvertObjectToDictionary(valor, obj.GetType()));
+                                    }
                                 }
                             }
 
@@ -143,7 +151,7 @@ namespace elnotec.logger.Concrets
                     {
                         foreach (var item2 in item.Value)
                         {
-                            listLogins.AddRange(ConvertJsonToLogin(item2.ToString()));
+                            listLogins.AddRange(ConvertJsonToLogin(item2 is JObject ? item2.ToString() : new JObject(new JProperty(item.Key, item2)).ToString()));
                         }
                     }
                     else
@@ -181,7 +189,7 @@ namespace elnotec.logger.Concrets
                     {
                         foreach (var item2 in item.Value)
                         {
-                            listParametroTentativaLogin.AddRange(ConvertJsonToParametroTentativaLogin(item2.ToString(), cabecalho));
+                            listParametroTentativaLogin.AddRange(ConvertJsonToParametroTentativaLogin(item2 is JObject ? item2.ToString() : new JObject(new JProperty(item.Key, item2)).ToString(), cabecalho));
                         }
                     }
                     else
@@ -221,7 +229,7 @@ namespace elnotec.logger.Concrets
                     {
                         foreach (var item2 in item.Value)
                         {
-                            listDetalheMovimentacao.AddRange(ConvertJsonToDetalheMovimentacao(item2.ToString(), item.Key));
+                            listDetalheMovimentacao.AddRange(ConvertJsonToDetalheMovimentacao(item2 is JObject ? item2.ToString() : new JObject(new JProperty(item.Key, item2)).ToString(), item.Key));
                         }
                     }
                     else
@@ -274,9 +282,9 @@ namespace elnotec.logger.Concrets
                         foreach (var item2 in item.Value)
                         {
                             // Array elements are appended to the same Filhos list, so the element
-                            // boundaries are not kept. Each element is parsed as an object, so an
-                            // array of scalars makes JObject.Parse throw.
-                            lParam.AddRange(ConvertJsonToParametro(item2.ToString(), cabecalho, resposta, idRequisicao, idResposta));
+                            // boundaries are not kept. An element that is not an object is kept
+                            // under the array's name.
+                            lParam.AddRange(ConvertJsonToParametro(item2 is JObject ? item2.ToString() : new JObject(new JProperty(item.Key, item2)).ToString(), cabecalho, resposta, idRequisicao, idResposta));
                         }
                         param.Filhos = lParam;
                     }

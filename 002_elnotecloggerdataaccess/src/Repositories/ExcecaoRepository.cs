@@ -128,10 +128,10 @@ namespace elnotec.logger.data.access.Repositories
         public override Excecao ObterPorChave(long chave)
         {
             // SingleOrDefault throws if more than one row matches; a missing key yields null,
-            // which the next line dereferences.
+            // which is returned as it is.
             var query = context.Excecoes.Include(t => t.HistoricoSessao.Logins).Where(m => m.Id == chave);
             var result = query.SingleOrDefault();
-            if (result.HistoricoSessao != null)
+            if (result?.HistoricoSessao != null)
             {
                 result.HistoricoSessao.Movimentacoes.Clear();
                 result.HistoricoSessao.Excecoes.Clear();

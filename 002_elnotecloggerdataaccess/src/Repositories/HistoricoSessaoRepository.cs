@@ -10,13 +10,13 @@ namespace elnotec.logger.data.access.Repositories
         }
 
         /// <summary>
-        /// Returns the Id of the first session whose internal token matches; an unknown token fails
-        /// when Id is read.
+        /// Returns the Id of the first session whose internal token matches, or null for an
+        /// unknown token.
         /// </summary>
-        public long ObterPorToken(string token)
+        public long? ObterPorToken(string token)
         {
             var historico = context.HistoricosSessoes.FirstOrDefault(x => x.TokenInterno == token);
-            return historico.Id;
+            return historico?.Id;
         }
     }
 }

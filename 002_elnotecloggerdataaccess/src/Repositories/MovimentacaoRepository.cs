@@ -84,7 +84,12 @@ namespace elnotec.logger.data.access.Repositories
         {
             var query = context.Movimentacoes.Include(t => t.HistoricoSessao.Logins).Include(t => t.DetalhesMovimentacao).Include(t => t.TipoMovimentacao).Where(m => m.Id == chave);
             var result = query.SingleOrDefault();
-            // A missing key leaves result null, and this access then throws.
+            // A missing key leaves result null, which is returned as it is.
+            if (result == null)
+            {
+                return null;
+            }
+
             if (result.HistoricoSessao != null)
             {
                 result.HistoricoSessao.Movimentacoes.Clear();

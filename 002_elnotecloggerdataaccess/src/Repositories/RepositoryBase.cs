@@ -175,16 +175,15 @@ namespace elnotec.logger.data.access.Repositories
         {
             DateTime dataConvertida;
             // Adjusts upper date bounds so a bare day covers its whole length, e.g. a "_max" of
-            // 10/05/2020 00:00:00 becomes 10/05/2020 23:59:59.999. Each "_max" value is expected
-            // to have a matching "_min" entry; without one, SingleOrDefault returns null and
-            // reading value throws.
+            // 10/05/2020 00:00:00 becomes 10/05/2020 23:59:59.999. A "_max" without a matching
+            // "_min" entry is treated as a bound that differs from its minimum.
             foreach (var parametro in parametros.Where(p => p.name.Contains("_max") && p.value != null))
             {
                 // Equal min and max mean a single day was asked for, so max is pushed to the last
                 // millisecond of that day.
-                if (parametros.Where(p => p.name == parametro.name.Replace("_max", "_min")).SingleOrDefault().value ==  parametro.value)
+                if (parametros.Where(p => p.name == parametro.name.Replace("_max", "_min")).SingleOrDefault()?.value ==  parametro.value)
                 {
-                    parametro.value = Convert.ToDateTime(parametro.value).AddDays(1).AddMilliseconds(-1).ToString();
+                    parametro.value = Convert.ToDateTime(parametro.value).AddDays(1).AddMilliseconds(-1).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -202,7 +201,7 @@ namespace elnotec.logger.data.access.Repositories
                     {
                         // Only midnight values are widened; a max carrying a time of day is kept
                         // as given.
-                        parametro.value = dataConvertida.AddDays(1).AddMilliseconds(-1).ToString();
+                        parametro.value = dataConvertida.AddDays(1).AddMilliseconds(-1).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
                     }
                 }
             }

@@ -85,8 +85,8 @@ namespace elnotec.logger.data.access.Repositories
 
             List<long> idsRequisicoes = lista.Select(r => r.Id).ToList();
             // Replaces each request's parameters with header parameters only, loaded in one query
-            // for the whole page.
-            var parametros = context.Parametros.Where(p => idsRequisicoes.Contains(p.IdRequisicao) && p.Cabecalho == true).ToList();
+            // for the whole page; untracked, so they are not linked back to the requests.
+            var parametros = context.Parametros.AsNoTracking().Where(p => idsRequisicoes.Contains(p.IdRequisicao) && p.Cabecalho == true).ToList();
 
             foreach (var requisicao in lista)
             {
@@ -106,7 +106,12 @@ namespace elnotec.logger.data.access.Repositories
 
             var requisicao = query.SingleOrDefault();
 
-            // A key with no row makes requisicao null and this line throws.
+            // A key with no row makes requisicao null, which is returned as it is.
+            if (requisicao == null)
+            {
+                return null;
+            }
+
             if (requisicao.HistoricoSessao != null)
             {
                 requisicao.HistoricoSessao.Requisicoes.Clear();

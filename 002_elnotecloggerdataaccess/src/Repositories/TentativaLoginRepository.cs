@@ -65,7 +65,12 @@ namespace elnotec.logger.data.access.Repositories
 
             var log = query.SingleOrDefault();
             
-            // A key with no row makes log null and this line throws.
+            // A key with no row makes log null, which is returned as it is.
+            if (log == null)
+            {
+                return null;
+            }
+
             log.TipoLogin.TentativasLogin.Clear();
             log.ParametrosTentativaLogin.Select(d => {
                 d.TentativaLogin = null;

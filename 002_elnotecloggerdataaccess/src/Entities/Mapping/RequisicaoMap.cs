@@ -18,10 +18,10 @@ namespace elnotec.logger.data.access.Entities.Mapping
                 .IsRequired()
                 .HasMaxLength(300);
 
-            // Metodo allows at most four characters, so longer method names fail validation.
+            // Metodo allows up to ten characters, enough for DELETE, OPTIONS or PROPPATCH.
             this.Property(t => t.Metodo)
                 .IsRequired()
-                .HasMaxLength(4);
+                .HasMaxLength(10);
 
             // Table & Column Mappings
             this.ToTable("TB_REQUISICAO");
