@@ -18,8 +18,7 @@ namespace elnotec.logger.Concrets
     {
         public T ConvertJsonToObject<T>(string json)
         {
-            T value = JsonConvert.DeserializeObject<T>(json);
-            return value;
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
         /// <summary>
@@ -60,14 +59,14 @@ namespace elnotec.logger.Concrets
                             {
                                 // The enumerator is driven through reflection so any collection
                                 // with GetEnumerator works without knowing its element type.
-                                var getIt = valores.GetType().GetMethod("GetEnumerator");
-                                var result = getIt.Invoke(valores, null);
+                                var metodo = valores.GetType().GetMethod("GetEnumerator");
+                                var enumerador = metodo.Invoke(valores, null);
 
-                                getIt = result.GetType().GetMethod("MoveNext");
+                                metodo = enumerador.GetType().GetMethod("MoveNext");
 
-                                while ((bool)getIt.Invoke(result, null))
+                                while ((bool)metodo.Invoke(enumerador, null))
                                 {
-                                    var valor = result.GetType().GetProperties().Where(i => i.Name == "Current").SingleOrDefault().GetValue(result);
+                                    var valor = enumerador.GetType().GetProperties().Where(i => i.Name == "Current").SingleOrDefault().GetValue(enumerador);
 
                                     // Each element becomes its own dictionary, with the current
                                     // object's type passed down as the parent type; a primitive or
@@ -139,9 +138,9 @@ namespace elnotec.logger.Concrets
 
             if (json != null)
             {
-                JObject rss = JObject.Parse(json);
+                JObject objetoJson = JObject.Parse(json);
 
-                foreach (var item in rss)
+                foreach (var item in objetoJson)
                 {
                     if (item.Value is JObject)
                     {
@@ -177,9 +176,9 @@ namespace elnotec.logger.Concrets
 
             if (json != null)
             {
-                JObject rss = JObject.Parse(json);
+                JObject objetoJson = JObject.Parse(json);
 
-                foreach (var item in rss)
+                foreach (var item in objetoJson)
                 {
                     if (item.Value is JObject)
                     {
@@ -217,9 +216,9 @@ namespace elnotec.logger.Concrets
 
             if (json != null)
             {
-                JObject rss = JObject.Parse(json);
+                JObject objetoJson = JObject.Parse(json);
 
-                foreach (var item in rss)
+                foreach (var item in objetoJson)
                 {
                     if (item.Value is JObject)
                     {
@@ -257,9 +256,9 @@ namespace elnotec.logger.Concrets
 
             if (json != null)
             {
-                JObject rss = JObject.Parse(json);
+                JObject objetoJson = JObject.Parse(json);
 
-                foreach (var item in rss)
+                foreach (var item in objetoJson)
                 {
                     Parametro param = new Parametro
                     {
@@ -307,14 +306,12 @@ namespace elnotec.logger.Concrets
         {
             var arq = ConvertJsonToObject<Arquivo>(json);
             
-            var arquivo = new Arquivo()
+            return new Arquivo()
             {
                 Nome = arq.Nome.ToString(),
                 Formato = arq.Formato.ToString(),
                 Caminho = arq.Caminho.ToString()
             };
-
-            return arquivo;
         }
 
         /// <summary>
@@ -482,14 +479,12 @@ namespace elnotec.logger.Concrets
         /// </summary>
         public Arquivo ConvertDictionaryToArquivo(IDictionary<string, object> dictionary)
         {
-            var arquivo = new Arquivo()
+            return new Arquivo()
             {
                 Nome = dictionary["nome"].ToString(),
                 Formato = dictionary["formato"].ToString(),
                 Caminho = dictionary["caminho"].ToString()
             };
-
-            return arquivo;
         }
 
         /// <summary>
