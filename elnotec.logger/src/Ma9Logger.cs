@@ -34,7 +34,7 @@ namespace elnotec.logger
         /// </summary>
         public List<data.access.Entities.Movimentacao> ListarDetalheMovimentacao(ref PagingInfo pagingInfo, List<SearchField> searchField)
         {
-            var movimentacao = new List<data.access.Entities.Movimentacao>();
+            List<data.access.Entities.Movimentacao> movimentacao;
 
             var pagingInfoDataAccess = convertData.ConvertPagingInfoToDataAccess(pagingInfo);
             var searchFieldDataAccess = convertData.ConvertSeachFieldToDataAcess(searchField);
@@ -53,9 +53,7 @@ namespace elnotec.logger
 
         public data.access.Entities.Movimentacao ObterDetalheMovimentacao(long id)
         {
-            // This placeholder is always overwritten by ObterPorChave. The returned value is
-            // whatever the repository gives for the id.
-            var movimentacao = new data.access.Entities.Movimentacao();
+            data.access.Entities.Movimentacao movimentacao;
 
             using (var repository = new data.access.Repositories.MovimentacaoRepository(stringConexao))
             {
@@ -82,18 +80,16 @@ namespace elnotec.logger
 
             var detalhesMovimentacao = convertData.ConvertDictionaryToDetalheMovimentacao(convertido, tabela);
 
-            List<ValidationResult> validationResult = new List<ValidationResult>();
+            List<ValidationResult> erros = new List<ValidationResult>();
 
             foreach (var detalheMovimentacao in detalhesMovimentacao)
             {
-                var validate = (List<ValidationResult>)Validation.ValidationErrors(detalheMovimentacao);
+                var validate = Validation.ValidationErrors(detalheMovimentacao);
                 foreach (var item in validate)
                 {
-                    validationResult.Add(item);
+                    erros.Add(item);
                 }
             }
-
-            var erros = validationResult.ToList();
 
             if (erros.Any())
             {
@@ -138,7 +134,7 @@ namespace elnotec.logger
         /// </summary>
         public void Movimentacao(List<object> objeto, string tabela, string descricao, string token, byte idTipoMovimentacao)
         {
-            var convertido = convertData.ConvertObjectToDictionary((IEnumerable<object>)objeto);
+            var convertido = convertData.ConvertObjectToDictionary(objeto);
 
             var movimentacao = new data.access.Entities.Movimentacao
             {
@@ -154,18 +150,16 @@ namespace elnotec.logger
                 detalhesMovimentacao.AddRange(convertData.ConvertDictionaryToDetalheMovimentacao(dictionary, tabela));
             }
 
-            List<ValidationResult> validationResult = new List<ValidationResult>();
+            List<ValidationResult> erros = new List<ValidationResult>();
 
             foreach (var detalheMovimentacao in detalhesMovimentacao)
             {
-                var validate = (List<ValidationResult>)Validation.ValidationErrors(detalheMovimentacao);
+                var validate = Validation.ValidationErrors(detalheMovimentacao);
                 foreach (var item in validate)
                 {
-                    validationResult.Add(item);
+                    erros.Add(item);
                 }
             }
-
-            var erros = validationResult.ToList();
 
             if (erros.Any())
             {
@@ -210,18 +204,16 @@ namespace elnotec.logger
 
             var detalhesMovimentacao = convertData.ConvertJsonToDetalheMovimentacao(json, tabela);
 
-            List<ValidationResult> validationResult = new List<ValidationResult>();
+            List<ValidationResult> erros = new List<ValidationResult>();
 
             foreach (var detalheMovimentacao in detalhesMovimentacao)
             {
-                var validate = (List<ValidationResult>)Validation.ValidationErrors(detalheMovimentacao);
+                var validate = Validation.ValidationErrors(detalheMovimentacao);
                 foreach (var item in validate)
                 {
-                    validationResult.Add(item);
+                    erros.Add(item);
                 }
             }
-
-            var erros = validationResult.ToList();
 
             if (erros.Any())
             {
@@ -256,7 +248,7 @@ namespace elnotec.logger
         /// </summary>
         public List<data.access.Entities.HistoricoSessao> ListarHistoricoSessao(ref PagingInfo pagingInfo, List<SearchField> searchField)
         {
-            var historicoSessao = new List<data.access.Entities.HistoricoSessao>();
+            List<data.access.Entities.HistoricoSessao> historicoSessao;
 
             var pagingInfoDataAccess = convertData.ConvertPagingInfoToDataAccess(pagingInfo);
             var searchFieldDataAccess = convertData.ConvertSeachFieldToDataAcess(searchField);
@@ -273,7 +265,7 @@ namespace elnotec.logger
 
         public data.access.Entities.HistoricoSessao ObterHistoricoSessao(long id)
         {
-            var historicoSessao = new data.access.Entities.HistoricoSessao();
+            data.access.Entities.HistoricoSessao historicoSessao;
 
             using (var repository = new data.access.Repositories.HistoricoSessaoRepository(stringConexao))
             {
@@ -302,9 +294,7 @@ namespace elnotec.logger
             var logins = convertData.ConvertDictionaryToLogin(convertido);
 
             // Validation runs on the logins object as a whole, not on each field separately.
-            var validationResult = Validation.ValidationErrors(logins);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(logins);
 
             if (erros.Any())
             {
@@ -342,9 +332,7 @@ namespace elnotec.logger
 
             var logins = convertData.ConvertJsonToLogin(json);
 
-            var validationResult = Validation.ValidationErrors(logins);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(logins);
 
             if (erros.Any())
             {
@@ -371,7 +359,7 @@ namespace elnotec.logger
         /// </summary>
         public List<data.access.Entities.Requisicao> ListarRequisicao(ref PagingInfo pagingInfo, List<SearchField> searchField)
         {
-            var requisicao = new List<data.access.Entities.Requisicao>();
+            List<data.access.Entities.Requisicao> requisicao;
 
             var pagingInfoDataAccess = convertData.ConvertPagingInfoToDataAccess(pagingInfo);
             var searchFieldDataAccess = convertData.ConvertSeachFieldToDataAcess(searchField);
@@ -388,7 +376,7 @@ namespace elnotec.logger
 
         public data.access.Entities.Requisicao ObterRequisicao(long id)
         {
-            var requisicao = new data.access.Entities.Requisicao();
+            data.access.Entities.Requisicao requisicao;
 
             using (var repository = new data.access.Repositories.RequisicaoRepository(stringConexao))
             {
@@ -450,9 +438,7 @@ namespace elnotec.logger
 
             requisicao.Parametros = parametros;
 
-            var validationResult = Validation.ValidationErrors(requisicao);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(requisicao);
 
             if (erros.Any())
             {
@@ -518,9 +504,7 @@ namespace elnotec.logger
 
             requisicao.Parametros = parametros;
 
-            var validationResult = Validation.ValidationErrors(requisicao);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(requisicao);
 
             if (erros.Any())
             {
@@ -554,7 +538,7 @@ namespace elnotec.logger
         /// </summary>
         public List<data.access.Entities.TentativaLogin> ListarTentativaLogin(ref PagingInfo pagingInfo, List<SearchField> searchField)
         {
-            var tentativaLogin = new List<data.access.Entities.TentativaLogin>();
+            List<data.access.Entities.TentativaLogin> tentativaLogin;
 
             var pagingInfoDataAccess = convertData.ConvertPagingInfoToDataAccess(pagingInfo);
             var searchFieldDataAccess = convertData.ConvertSeachFieldToDataAcess(searchField);
@@ -571,7 +555,7 @@ namespace elnotec.logger
 
         public data.access.Entities.TentativaLogin ObterTentativaLogin(long id)
         {
-            var tentativaLogin = new data.access.Entities.TentativaLogin();
+            data.access.Entities.TentativaLogin tentativaLogin;
 
             using (var repository = new data.access.Repositories.TentativaLoginRepository(stringConexao))
             {
@@ -608,9 +592,7 @@ namespace elnotec.logger
 
             tentativaLogin.ParametrosTentativaLogin = parametrosTentativaLogin;
 
-            var validationResult = Validation.ValidationErrors(tentativaLogin);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(tentativaLogin);
 
             if (erros.Any())
             {
@@ -651,9 +633,7 @@ namespace elnotec.logger
 
             tentativaLogin.ParametrosTentativaLogin = parametrosTentativaLogin;
 
-            var validationResult = Validation.ValidationErrors(tentativaLogin);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(tentativaLogin);
 
             if (erros.Any())
             {
@@ -728,11 +708,7 @@ namespace elnotec.logger
                 resposta.Parametros.Add(new data.access.Entities.Parametro { IdRequisicao = idRequisicao, Nome = "No-Content", Cabecalho = false });
             }
 
-            resposta.Parametros.Select(p => { p.IdRequisicao = idRequisicao; return p; });
-
-            var validationResult = Validation.ValidationErrors(resposta);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(resposta);
 
             if (erros.Any())
             {
@@ -805,9 +781,7 @@ namespace elnotec.logger
                 parametros.Add(new data.access.Entities.Parametro { IdRequisicao = idRequisicao, IdResposta = id, Nome = "No-Content", Cabecalho = false });
             }
 
-            var validationResult = Validation.ValidationErrors(resposta);
-
-            var erros = validationResult.ToList();
+            var erros = Validation.ValidationErrors(resposta);
 
             if (erros.Any())
             {
@@ -834,7 +808,7 @@ namespace elnotec.logger
         /// </summary>
         public List<data.access.Entities.Excecao> ListarExcecao(ref PagingInfo pagingInfo, List<SearchField> searchField)
         {
-            var excecoes = new List<data.access.Entities.Excecao>();
+            List<data.access.Entities.Excecao> excecoes;
 
             var pagingInfoDataAccess = convertData.ConvertPagingInfoToDataAccess(pagingInfo);
             var searchFieldDataAccess = convertData.ConvertSeachFieldToDataAcess(searchField);
@@ -851,7 +825,7 @@ namespace elnotec.logger
 
         public data.access.Entities.Excecao ObterExcecao(long id)
         {
-            var excecao = new data.access.Entities.Excecao();
+            data.access.Entities.Excecao excecao;
 
             using (var repository = new data.access.Repositories.ExcecaoRepository(stringConexao))
             {
