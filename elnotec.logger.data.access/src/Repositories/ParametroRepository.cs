@@ -3,7 +3,7 @@ using elnotec.logger.data.access.Entities;
 namespace elnotec.logger.data.access.Repositories
 {
     /// <summary>
-    /// Settings repository with only the base behaviour.
+    /// Repository for request and response parameters, with only the base behaviour.
     /// </summary>
     public class ParametroRepository : RepositoryBase<Parametro>
     {

@@ -30,7 +30,7 @@ namespace elnotec.logger.data.access.Repositories
             // description, and is removed from the caller's list before the generic filters run.
             if (parametrosFiltro != null && parametrosFiltro.Any(p => p.name == "Nome"))
             {
-                var parametro = parametrosFiltro.Where(p => p.name == ("Nome")).FirstOrDefault();
+                var parametro = parametrosFiltro.Where(p => p.name == "Nome").FirstOrDefault();
 
                 query = from pj in query.Where(x => x.HistoricoSessao.Logins.Any(l => l.Descricao == "Nome" && l.Valor.Contains(parametro.value)))
                         select pj;
@@ -122,7 +122,7 @@ namespace elnotec.logger.data.access.Repositories
                 }).ToList();
             }
 
-            var queryParam = from c in context.Parametros.Include(testc => testc.Resposta).Include(p => p.Arquivos).Where(p => p.IdRequisicao == chave)
+            var queryParam = from c in context.Parametros.Include(p => p.Resposta).Include(p => p.Arquivos).Where(p => p.IdRequisicao == chave)
                              select c;
 
             var parametros = queryParam.ToList();

@@ -22,14 +22,14 @@ namespace elnotec.logger.data.access.Helpers.ExpressionHelpers
             return new ParameterRebinder(map).Visit(expressao);
         }
 
-        protected override Expression VisitParameter(ParameterExpression parametros)
+        protected override Expression VisitParameter(ParameterExpression parametro)
         {
-            if (this.map.TryGetValue(parametros, out ParameterExpression replacement))
+            if (this.map.TryGetValue(parametro, out ParameterExpression replacement))
             {
-                parametros = replacement;
+                parametro = replacement;
             }
 
-            return base.VisitParameter(parametros);
+            return base.VisitParameter(parametro);
         }
     }
 }
