@@ -57,7 +57,7 @@ namespace elnotec.logger.data.access.Repositories
                 pagingInfo.TotalItens = query.Count();
                 // Lambda forms of Skip and Take pass the numbers as query parameters, so the
                 // cached query plan is reused across pages.
-                return query.Skip(() => skip).Take(() => itensPorPagina).ToList<TEntity>();
+                return query.Skip(() => skip).Take(() => itensPorPagina).ToList();
             }
         }
 
@@ -86,23 +86,17 @@ namespace elnotec.logger.data.access.Repositories
 
         public virtual TEntity ObterPorChave(byte chave)
         {
-            TEntity entidade = context.Set<TEntity>().Find(chave);
-
-            return entidade;
+            return context.Set<TEntity>().Find(chave);
         }
 
         public virtual TEntity ObterPorChave(int chave)
         {
-            TEntity entidade = context.Set<TEntity>().Find(chave);
-
-            return entidade;
+            return context.Set<TEntity>().Find(chave);
         }
 
         public virtual TEntity ObterPorChave(long chave)
         {
-            TEntity entidade = context.Set<TEntity>().Find(chave);
-
-            return entidade;
+            return context.Set<TEntity>().Find(chave);
         }
 
         public virtual TEntity ObterPorFiltro(List<SearchField> parametrosFiltro)
@@ -207,8 +201,7 @@ namespace elnotec.logger.data.access.Repositories
             }
 
             // Parameter names must be unique, as ToDictionary throws on a repeated name.
-            Expression<Func<TEntity, bool>> filtro = ExpressionHelper.GenerateWhereExpressions<TEntity>(parametros.ToDictionary(p => p.name, p => p.value));
-            return filtro;
+            return ExpressionHelper.GenerateWhereExpressions<TEntity>(parametros.ToDictionary(p => p.name, p => p.value));
         }
 
         #region IDisposable

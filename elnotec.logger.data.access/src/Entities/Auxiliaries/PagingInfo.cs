@@ -29,7 +29,7 @@ namespace elnotec.logger.data.access.Entities.Auxiliaries
                 {
                     // Rounds up so a partial page counts, for example 25 items at 10 per page
                     // gives 3 pages.
-                    return (int)Math.Ceiling((decimal)this.TotalItens / (decimal)this.ItensPorPagina);
+                    return (int)Math.Ceiling((decimal)this.TotalItens / this.ItensPorPagina);
                 }
             }
         }
